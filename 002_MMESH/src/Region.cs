@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
 using Rhino;
 using Rhino.Geometry;
 using Rhino.Collections;
 using Rhino.Display;
-using Rhino.Runtime;
-using Triangle2D;
 using Plane = Rhino.Geometry.Plane;
 
 namespace MMESH

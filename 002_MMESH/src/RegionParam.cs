@@ -6,7 +6,6 @@ using Grasshopper.Kernel.Types;
 using Rhino;
 using Rhino.Geometry;
 using Rhino.Geometry.Intersect;
-using Triangle2D;
 
 namespace MMESH
 {
