@@ -72,6 +72,7 @@ namespace MMESH
     /// </summary>
     public static int AddPoint(Polyline line, double para, double tolrance)
     {
+      var isclosed = line.IsClosed;
       var pt = line.PointAt(para);
       var i = line.ClosestIndex(pt);
 
@@ -87,7 +88,7 @@ namespace MMESH
         line.Insert(i, pt);
       }
 
-      if (line.IsClosed)
+      if (isclosed)
       {
         // A closed polyline repeats its first point at the end, so editing either copy must update
         // the other.
@@ -123,6 +124,8 @@ namespace MMESH
     public static void InsertPoint(Polyline line, double para, Point3d point, double tolrance)
     {
       var i = line.ClosestIndex(point);
+      // A closed polyline repeats its first point at the end, so moving one copy moves the other.
+      if (i == 0 && line.IsClosed && line[0].DistanceTo(point) < tolrance) line[line.Count - 1] = point;
 
       if (line[i].DistanceTo(point) < tolrance)
         line[i] = point;
@@ -178,6 +181,8 @@ namespace MMESH
           // Of the two close points, the one with the smaller angle between its neighbours is
           // removed, keeping the sharper corner.
           if (ang1 < ang2) i3 = i - 1;
+          // A closed polyline's last point repeats its first, so the first is removed instead.
+          if (isclosed && i3 == pl.Count - 1) i3 = 0;
           pl.RemoveAt(i3);
 
           if (i3 == 0)
@@ -258,9 +263,10 @@ namespace MMESH
 
       foreach (var oline in _lines)
       {
-        var curve1 = new PolylineCurve(oline);
         foreach (var cline in _lines)
         {
+          // Made anew for each line, as the insertions below change oline.
+          var curve1 = new PolylineCurve(oline);
           CurveIntersections events;
 
           if (oline == cline)
@@ -371,7 +377,7 @@ namespace MMESH
           for (var i = 1; i < _line.Count - 1; i++)
             sum += _line[i];
 
-          Center = new Point3d(sum.X / (_line.Count - 1), sum.Y / (_line.Count - 1), sum.Z);
+          Center = new Point3d(sum.X / (_line.Count - 1), sum.Y / (_line.Count - 1), sum.Z / (_line.Count - 1));
         }
         else
         {
