@@ -21,7 +21,7 @@ namespace Grasshopper.Kernel.Types
 
 namespace Grasshopper.Kernel
 {
-  public enum GH_Exposure { primary, secondary }
+  public enum GH_Exposure { primary }
 
   public enum GH_ParamAccess { item, list }
 

@@ -90,7 +90,12 @@ namespace Rhino.Geometry
     }
 
     /// <summary>A point's coordinates in this plane, dropped onto it.</summary>
-    internal Point3d Flatten(Point3d point) => new Point3d(Coordinates(point).X, Coordinates(point).Y, 0);
+    internal Point3d Flatten(Point3d point)
+    {
+      var c = Coordinates(point);
+      c.Z = 0;
+      return c;
+    }
   }
 
   public struct Interval
@@ -150,10 +155,6 @@ namespace Rhino.Geometry
   /// <summary>A polyline: its parameter counts segments, so 2.5 is halfway along the third segment.</summary>
   public class Polyline : Point3dList
   {
-    public Polyline()
-    {
-    }
-
     public Polyline(IEnumerable<Point3d> collection) : base(collection)
     {
     }

@@ -54,7 +54,7 @@ namespace Rhino.Commands
 {
   public enum Result { Success, Cancel }
 
-  public enum RunMode { Interactive, Scripted }
+  public enum RunMode { Interactive }
 
   public abstract class Command
   {
