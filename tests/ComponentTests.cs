@@ -33,6 +33,8 @@ namespace Tests
       Assert.All(region.Outline, c => Assert.Equal(CurveOrientation.CounterClockwise, c.ClosedCurveOrientation(Plane.WorldXY)));
       Assert.Equal(2.5, region.Area);
       Assert.False(region.IsPrimary);
+      // A null entry is skipped, and stays in the output.
+      Assert.Null(((RegionParam) Assert.Single(Solve(new Region(), new object[] {Square(false), null, inner}))).Outline[1]);
 
       var primary = (RegionParam) Assert.Single(Solve(new Region(), new object[] {Square(false)}, null, new object[] {true}));
       Assert.True(primary.IsPrimary);

@@ -128,6 +128,16 @@ namespace Tests
         P(4, 2), P(4, 8), P(6, 2), P(6, 8), P(7.05, 7), P(5, 5)
       }, vertices);
       Assert.Equal(new[] {0, 1, 1, 2, 2, 3, 3, 0, 4, 5, 5, 6, 6, 7, 7, 8, 9, 10, 10, 11, 11, 12, 13, 6, 6, 10, 10, 14, 15, 7, 7, 11, 11, 16}, segments);
+
+      // The last point merges into the midpoint of the two before it, an earlier point.
+      var merged = new MFace(Square(10), true, false);
+      merged.Findparameter(new List<Tuple<Curve, RegionParameter>> {Tuple.Create(Square(10), new RegionParameter(Math.Sqrt(3)))}, new TreeNode(0));
+      foreach (var point in new[] {P(9, 9), P(1, 1), P(1.9, 1), P(2.4, 1)})
+        merged.AddPoint(point, 1.0);
+      merged.CheckPoints();
+      vertices.Clear();
+      merged.AppendBrepFace(vertices, segments, true);
+      Near(new[] {P(0, 0), P(10, 0), P(10, 10), P(0, 10), P(9, 9), P(1.925, 1)}, vertices);
     }
   }
 }

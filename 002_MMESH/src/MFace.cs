@@ -318,10 +318,11 @@ namespace MMESH
         if (i != j)
           if (_points[i].DistanceTo(_points[j]) < Parameter.Tolrance)
           {
-            // Points closer than tolerance are merged at their midpoint; the later index is
-            // removed first to keep indices valid.
+            // Points closer than tolerance are merged at their midpoint into the point at i; when
+            // j lies before it, i follows that point down.
             _points[i] = (_points[i] + _points[j]) * 0.5;
             _points.RemoveAt(j);
+            if (j < i) i--;
           }
     }
 

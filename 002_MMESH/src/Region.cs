@@ -82,8 +82,8 @@ namespace MMESH
 
             for (int i = 0; i < polyOutlines.Count; i++)
             {
-                // Null entries are skipped here and in the orientation loop, but stay in the
-                // output list.
+                // Null entries are skipped here, in the relationship test and in the orientation
+                // loop, but stay in the output list.
                 if (polyOutlines[i] != null)
                 {
                     bool valid = polyOutlines[i].IsPolyline() && polyOutlines[i].IsClosed && polyOutlines[i].IsValid;
@@ -111,6 +111,7 @@ namespace MMESH
             {
                 for (int j = i + 1; j < polyOutlines.Count; j++)
                 {
+                    if (polyOutlines[i] == null || polyOutlines[j] == null) continue;
                     // Containment and disjointness are accepted. Only crossing outlines are
                     // rejected, and the test is made in the world XY plane.
                     if (Rhino.Geometry.Curve.PlanarClosedCurveRelationship(polyOutlines[i], polyOutlines[j], Plane.WorldXY, 0.0) == RegionContainment.MutualIntersection)
