@@ -121,10 +121,10 @@ namespace Drop
             {
                 objectArray = get_object.Objects();
             }
-            var objects = go.Objects().Select(r => r.Mesh()).ToList();
+            var meshes = go.Objects().Select(r => r.Mesh()).ToList();
             var mesh = new Mesh();
 
-            foreach (var m in objects)
+            foreach (var m in meshes)
             {
                 mesh.Append(m);
             }
@@ -133,30 +133,30 @@ namespace Drop
             var bb = mesh.GetBoundingBox(false);
             ///Find the intersections of each point with the mesh
             
-            foreach (ObjRef objar in objectArray)
+            foreach (ObjRef pointRef in objectArray)
             {
-                Point3d line_end = objar.Point().Location;
-                Point3d line_start = objar.Point().Location;
+                Point3d line_end = pointRef.Point().Location;
+                Point3d line_start = pointRef.Point().Location;
                 line_start.Z = bb.Max.Z + 100;
                 line_end.Z = bb.Min.Z - 100;
                 Line scan_line = new Line(line_start, line_end);
-                int[] smth;
-                Point3d[] points_junk = Rhino.Geometry.Intersect.Intersection.MeshLine(mesh, scan_line, out smth);
+                int[] faceIds;
+                Point3d[] hits = Rhino.Geometry.Intersect.Intersection.MeshLine(mesh, scan_line, out faceIds);
 
-                if (points_junk.Length != 0)
+                if (hits.Length != 0)
                 {
                     if (movetop)
                     {
                         // Only the first and last hits are compared, on the assumption that they
                         // are the two extremes along the vertical line.
-                        doc.Objects.AddPoint(points_junk[0].Z > points_junk[points_junk.Length - 1].Z ? points_junk[0] : points_junk[points_junk.Length - 1]);
+                        doc.Objects.AddPoint(hits[0].Z > hits[hits.Length - 1].Z ? hits[0] : hits[hits.Length - 1]);
                     }
                     else
                     {
-                        doc.Objects.AddPoint(points_junk[0].Z < points_junk[points_junk.Length - 1].Z ? points_junk[0] : points_junk[points_junk.Length - 1]);
+                        doc.Objects.AddPoint(hits[0].Z < hits[hits.Length - 1].Z ? hits[0] : hits[hits.Length - 1]);
                     }
                 }
-                doc.Objects.Delete(objar, true);
+                doc.Objects.Delete(pointRef, true);
 
             }
             doc.Views.Redraw();
