@@ -24,11 +24,11 @@ namespace MMESH
 
     #region Constructors
 
-    public MFace(Curve curve, bool isregular, bool iscombiine)
+    public MFace(Curve curve, bool isregular, bool iscombine)
     {
       Parameter = null;
       NotFault = isregular;
-      IsCombine = iscombiine;
+      IsCombine = iscombine;
       _lines = new List<Polyline>();
       _points = new List<Point3d>();
 
@@ -471,8 +471,7 @@ namespace MMESH
       var neworderverticeindex = new List<int>();
       for (var i = 0; i < n; i++)
       {
-        var ind = addVertex(line[i], vertices);
-        neworderverticeindex.Add(ind);
+        neworderverticeindex.Add(addVertex(line[i], vertices));
       }
 
       for (var i = 0; i < n - 1; i++)
